@@ -98,6 +98,8 @@ namespace SOAPapi.Tests
             string token = Login("clave").token;
             Assert.Equal("GAL15", servicio.getDiscount("GAL15", dominio, token).ResponseObject.Discount.Code);
             Assert.Equal(1, servicio.getDiscount("NOPE", dominio, token).ResponseCode);
+            Assert.Equal(99, servicio.getDiscount("", dominio, token).ResponseCode);
+            Assert.Equal(99, servicio.burnDiscount("", 50, dominio, token).ResponseCode);
             Assert.Equal(5, servicio.burnDiscount("GAL10", 0, dominio, token).ResponseCode);
             var rd = servicio.burnDiscount("GAL10", 50, dominio, token);
             Assert.True(rd.ResponseCode == 0 && rd.ResponseObject.Discount.Redeemed);

@@ -282,7 +282,7 @@ namespace SOAPapi
                         var redeemDiscount = ds.RedeemDiscount(key, rDR, path);
                         if (redeemDiscount.ResponseCode == 0)
                             discount = redeemDiscount.ResponseObject.Discount;
-                        response = new Response<ResponseRedeemDiscount>(resp.ResponseCode, ds.CheckResponse(resp.ResponseCode), 
+                        response = new Response<ResponseRedeemDiscount>(redeemDiscount.ResponseCode, ds.CheckResponse(redeemDiscount.ResponseCode), 
                                                                         new ResponseRedeemDiscount(discount));
                     }
                     else
@@ -292,6 +292,8 @@ namespace SOAPapi
                 catch (Exception ex)
                 {
                     ELog.LogErrorWithByMethod(ex.Message, "SOAP-BurnDiscount");
+                    response = new Response<ResponseRedeemDiscount>((int)DtoFidelitas.Dominio.ResponseCode.EnumResponseCode.Error_Interno,
+                         EnumHelper.GetEnumDescription(DtoFidelitas.Dominio.ResponseCode.EnumResponseCode.Error_Interno), null);
                 }
             }
             return response;
@@ -329,6 +331,8 @@ namespace SOAPapi
                 catch (Exception ex)
                 {
                     ELog.LogErrorWithByMethod(ex.Message, "SOAP-GetDiscount");
+                    response = new Response<ResponseDiscount>((int)DtoFidelitas.Dominio.ResponseCode.EnumResponseCode.Error_Interno,
+                        EnumHelper.GetEnumDescription(DtoFidelitas.Dominio.ResponseCode.EnumResponseCode.Error_Interno), null);
                 }
             }
             return response;
