@@ -26,9 +26,8 @@ namespace SOAPapi
             SessionResponse response = new SessionResponse();
             try
             {
-                Response rs = new Response();
-                response.response = rs;
-                DtoFidelitas.Dominio.ResponseCode resCode = new DtoFidelitas.Dominio.ResponseCode((DtoFidelitas.Dominio.ResponseCode.EnumResponseCode)(-1));
+                response.response = new Response();
+                DtoFidelitas.Dominio.ResponseCode resCode = new DtoFidelitas.Dominio.ResponseCode(DtoFidelitas.Dominio.ResponseCode.EnumResponseCode.Credenciales_Invalidas);
                 response.response.setResponseCode((int)resCode.responseCode);
                 response.response.setResponseDescription(resCode.getDescription());
                 Security sc = new Security();
@@ -37,8 +36,7 @@ namespace SOAPapi
                 {
                     return response;
                 }
-                string authentication = "";
-                authentication = Guid.NewGuid().ToString();
+                string authentication = Guid.NewGuid().ToString();
                 HttpRuntime.Cache.Add(authentication, sc.token, null, Cache.NoAbsoluteExpiration, TimeSpan.FromMinutes(30), CacheItemPriority.NotRemovable, null);
                 Controlador cnt = new Controlador();
                 int byUserResponse = cnt.GenerarAPiTokenUsuario(user, apiKey, authentication, idDomain);
