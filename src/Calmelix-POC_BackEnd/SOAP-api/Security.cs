@@ -13,12 +13,10 @@ namespace SOAPapi
         public string tokenAuthentication { get; set; }
         public bool ValidateCredentials(string apiKey, string user, int idDomain)
         {
-            bool validated = false;
             try
             {
                 Controlador controlador = new Controlador();
-                validated = controlador.ValidateEmpleadoToken(user, apiKey, idDomain);
-                return validated;
+                return controlador.ValidateEmpleadoToken(user, apiKey, idDomain);
             }
             catch (Exception ex)
             {
