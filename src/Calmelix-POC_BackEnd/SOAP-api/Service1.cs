@@ -131,13 +131,11 @@ namespace SOAPapi
             if (token == null || !sc.ValidateCredentials(sc, idDomain) || idStation != idStationBySoapR)
                 return vr;
 
-            Voucher vo = new Voucher();
             try
             {
                 int idEmpresa = cnt.GetIdEmpresaByCNPJ(cnpj, idDomain);
-                vo = cnt.EstadoCupon(code, idDomain, idEmpresa.ToString());
+                vr.voucher = cnt.EstadoCupon(code, idDomain, idEmpresa.ToString());
                 coupC.getVoucherResponse(vr, 0);
-                vr.voucher = vo;
             }
             catch (Exception f)
             {
