@@ -234,7 +234,6 @@ namespace SOAPapi
 
         Response<ResponseRedeemDiscount> IService1.burnDiscount(string code, decimal purchaseValue, int idDomain, string token)
         {
-            CouponControllerBF coupC = new CouponControllerBF();
             Controlador cnt = Controlador.ObtenerControlador();
             Response<ResponseRedeemDiscount> response = null;
 
@@ -256,7 +255,7 @@ namespace SOAPapi
                 {
                     var path = WebConfigurationManager.AppSettings["pathGalsazaAPIapp"].ToString();
                     DiscountService ds = new DiscountService();
-                    var rGD = ds.GetDiscountByCode(key, code, idStation, path);
+                    ds.GetDiscountByCode(key, code, idStation, path);
 
                     if (purchaseValue <= 0)
                     {
@@ -265,7 +264,7 @@ namespace SOAPapi
                         return response;
                     }
 
-                    var rDR = new RedeemDiscountDTO
+                    var redeemRequest = new RedeemDiscountDTO
                     {
                         Code = code,
                         IdStation = idStation,
@@ -275,7 +274,7 @@ namespace SOAPapi
                     var resp = ds.AssociateToStation(key, code, idStation, path);
                     if (resp.ResponseCode == 0)
                     {
-                        var redeemDiscount = ds.RedeemDiscount(key, rDR, path);
+                        var redeemDiscount = ds.RedeemDiscount(key, redeemRequest, path);
                         if (redeemDiscount.ResponseCode == 0)
                             discount = redeemDiscount.ResponseObject.Discount;
                         response = new Response<ResponseRedeemDiscount>(redeemDiscount.ResponseCode, ds.CheckResponse(redeemDiscount.ResponseCode), 
@@ -297,7 +296,6 @@ namespace SOAPapi
 
         Response<ResponseDiscount> IService1.getDiscount(string code, int idDomain, string token)
         {
-            CouponControllerBF coupC = new CouponControllerBF();
             Controlador cnt = Controlador.ObtenerControlador();
             Response<ResponseDiscount> response = null;
 
@@ -319,10 +317,10 @@ namespace SOAPapi
                     string key = cnt.GetApiKeyFromStation(idStation, idDomain);
 
                     DiscountService ds = new DiscountService();
-                    var rGD = ds.GetDiscountByCode(key, code, idStation, path);
+                    var discountResponse = ds.GetDiscountByCode(key, code, idStation, path);
 
-                    response = new Response<ResponseDiscount>(rGD.ResponseCode, ds.CheckResponse(rGD.ResponseCode), 
-                                                              new ResponseDiscount(rGD.ResponseObject.Discount));
+                    response = new Response<ResponseDiscount>(discountResponse.ResponseCode, ds.CheckResponse(discountResponse.ResponseCode), 
+                                                              new ResponseDiscount(discountResponse.ResponseObject.Discount));
                 }
                 catch (Exception ex)
                 {
