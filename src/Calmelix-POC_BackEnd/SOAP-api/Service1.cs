@@ -272,10 +272,10 @@ namespace SOAPapi
                     };
                     
                     var resp = ds.AssociateToStation(key, code, idStation, path);
-                    if (resp.ResponseCode == 0)
+                    if (resp.ResponseCode == (int)ResponseCode.EnumResponseCode.Operacion_Exitosa)
                     {
                         var redeemDiscount = ds.RedeemDiscount(key, redeemRequest, path);
-                        if (redeemDiscount.ResponseCode == 0)
+                        if (redeemDiscount.ResponseCode == (int)ResponseCode.EnumResponseCode.Operacion_Exitosa)
                             discount = redeemDiscount.ResponseObject.Discount;
                         response = new Response<ResponseRedeemDiscount>(redeemDiscount.ResponseCode, ds.CheckResponse(redeemDiscount.ResponseCode), 
                                                                         new ResponseRedeemDiscount(discount));
